@@ -9,9 +9,8 @@ public static class Game
 	const float FrameTime = 0.1f;
 	const int FirstPremium = 6;
 	static readonly string[] Levels = { "Loader", "Main Menu", "Level1", "Level2", "Level3", "Level4", "Level5", "Level6" };
-	// the reference atlases are assets: made once, they outlive the scenes
-	static readonly UIAtlas[] MenuAtlases = new[] { "Menu", "Menu 1", "Menu 2", "Menu 3", "MenuBG" }.Select(n => new UIAtlas { name = n }).ToArray();
-	static readonly UIAtlas GameAtlas = new() { name = "Game" }, GameBG = new() { name = "GameBG" };
+	static UIAtlas[] MenuAtlases;
+	static UIAtlas GameAtlas, GameBG;
 
 	// arguments: screen width and height, system language
 	public static void Main(string[] args)
@@ -28,6 +27,9 @@ public static class Game
 		Application.systemLanguage = language;
 		Application.levels = Levels;
 		Input.mouseDown = false;
+		// the reference atlases are assets: made once a run, they outlive the scenes
+		MenuAtlases = new[] { "Menu", "Menu 1", "Menu 2", "Menu 3", "MenuBG" }.Select(n => new UIAtlas { name = n }).ToArray();
+		(GameAtlas, GameBG) = (new() { name = "Game" }, new() { name = "GameBG" });
 		Engine.build = Build;
 		Engine.Load(0);
 		Run("wait 0.2");
