@@ -39,7 +39,7 @@ public static class NGUITools
 
 	public static void Broadcast(string method)
 	{
-		foreach (var g in Engine.scene.ToList()) g.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+		foreach (var g in Engine.scene.Where(g => g.Live).ToList()) g.SendMessage(method, SendMessageOptions.DontRequireReceiver);
 	}
 }
 

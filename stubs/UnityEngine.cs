@@ -21,7 +21,7 @@ public class Component : Object
 {
 	public GameObject gameObject;
 	public Transform transform => gameObject.transform;
-	public override string name { get => gameObject.name; set => gameObject.name = value; }
+	public override string name => gameObject.name;
 	public T GetComponent<T>() where T : class => gameObject.GetComponent<T>();
 }
 
@@ -209,7 +209,7 @@ public static class Application
 	public static void LoadLevel(string name) => LoadLevel(Array.IndexOf(levels, name));
 }
 
-public enum SystemLanguage { English, French, Italian, German, Spanish, Japanese, Chinese, Korean, Portuguese, Russian, Turkish, Dutch, Unknown }
+public enum SystemLanguage { English, French, Italian, German, Spanish, Japanese, Chinese, Korean, Portuguese, Russian, Turkish, Dutch }
 public enum KeyCode { None, Escape }
 public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
