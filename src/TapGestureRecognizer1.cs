@@ -15,6 +15,7 @@ public class TapGestureRecognizer1 : AveragedGestureRecognizer
 	{
 		Position = touches.GetAveragePosition();
 		StartPosition = Position;
+        go = null;
         if (UICamera.lastHit.collider)
         {
             go = UICamera.lastHit.collider.gameObject;

@@ -159,6 +159,7 @@ public class GameTests
 	public void HeldPremiumButtonAsksTheStoreWhichAnswersUnpaid()
 	{
 		Assert.Contains("The purchase was not completed.", Play(HoldPremium));
+		Assert.Empty(Type("wait 1\ndown 500 50\nwait 3\nup"));
 		Menu.menuActive = false;
 		IAPManager.m_Singleton.Restore();
 		Assert.Equal((true, false), (Menu.menuActive, Menu.purchased));
