@@ -69,10 +69,9 @@ public class Store : IStoreController, IExtensionProvider, IAppleExtensions
 {
 	public static bool Pays;
 	internal IStoreListener listener;
-	Action<Product> deferred;
 	public ProductCollection products { get; internal set; }
 	public T GetExtension<T>() => (T)(object)this;
-	public void RegisterPurchaseDeferredListener(Action<Product> callback) => deferred = callback;
+	public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
 	public void RestoreTransactions(Action<bool> callback) => callback(true);
 
 	public void InitiatePurchase(Product product)

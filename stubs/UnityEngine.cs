@@ -374,26 +374,22 @@ public class AudioClip : Object { }
 
 public class AudioSource : Component
 {
-	public bool isPlaying;
-	public void Play() { isPlaying = true; Debug.Log("sound " + name); }
+	public void Play() => Debug.Log("sound " + name);
 }
 
 public class Animation : Component
 {
-	public bool isPlaying;
-	public void Play() { isPlaying = true; Debug.Log("animation " + name); }
+	public void Play() => Debug.Log("animation " + name);
 }
 
 public class ParticleSystem : Component
 {
-	public bool isPlaying;
-	public void Play() { isPlaying = true; Debug.Log("particles " + name + " play"); }
-	public void Stop() { isPlaying = false; Debug.Log("particles " + name + " stop"); }
+	public void Play() => Debug.Log("particles " + name + " play");
+	public void Stop() => Debug.Log("particles " + name + " stop");
 	public void Clear() => Debug.Log("particles " + name + " clear");
 }
 
 public class ParticleEmitter : Component
 {
-	public int emitted;
-	public void Emit() { emitted++; Debug.Log("particles " + name + " emit at " + transform.position); }
+	public void Emit() => Debug.Log("particles " + name + " emit at " + transform.position);
 }
