@@ -45,9 +45,9 @@ public class ResolutionSetup : MonoBehaviour
 		{
 			scale -= 0.06666667f;
 		}
-		int PixelWidth = Mathf.RoundToInt(height * scale * ReferenceBG.pixelSize);
+		int pixelHeight = Mathf.RoundToInt(height * scale * ReferenceBG.pixelSize);
 		UIRoot root = gameObject.GetComponent<UIRoot>();
-		root.manualHeight = PixelWidth;
+		root.manualHeight = pixelHeight;
 		NGUITools.Broadcast("MakePixelPerfect");
 		Resources.UnloadUnusedAssets();
 	}

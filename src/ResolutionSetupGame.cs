@@ -32,9 +32,9 @@ public class ResolutionSetupGame : MonoBehaviour
 		
 		float scale = 1024f / Reference.pixelSize / width;
 		
-		int PixelWidth = Mathf.RoundToInt(height * scale * Reference.pixelSize);
+		int pixelHeight = Mathf.RoundToInt(height * scale * Reference.pixelSize);
 		UIRoot root = gameObject.GetComponent<UIRoot>();
-		root.manualHeight = PixelWidth;
+		root.manualHeight = pixelHeight;
 		NGUITools.Broadcast("MakePixelPerfect");
 		Resources.UnloadAsset(myAtlasBG.texture);
 		Resources.UnloadAsset(myAtlas.texture);
