@@ -198,7 +198,7 @@ public class DragEngine2 : MonoBehaviour
 		}   
 	  else if ((draggedBody) && (draggedBody.tag == "Exit") && (finger == fingerIndex))
 	  {
-			Vector3 dpos = new Vector3(draggedBody.GetComponent<Collider>().bounds.center.x, draggedBody.GetComponent<Collider>().bounds.center.y, draggedBody.GetComponent<Collider>().bounds.center.z);
+			Vector3 dpos = draggedBody.GetComponent<Collider>().bounds.center;
 			var hitColliders = Physics.OverlapSphere(dpos , 0.05f);
 			if (hitColliders.Length == 2)
 			{ 	
