@@ -56,10 +56,8 @@ public class ResolutionSetupGame : MonoBehaviour
 
 		while (myAtlas == null && myAtlasBG == null)
 		{
-			{
-				myAtlas = Resources.Load("Blank", typeof(UIAtlas)) as UIAtlas;
-				myAtlasBG = Resources.Load("BlankBG", typeof(UIAtlas)) as UIAtlas;
-			}
+			myAtlas = Resources.Load("Blank", typeof(UIAtlas)) as UIAtlas;
+			myAtlasBG = Resources.Load("BlankBG", typeof(UIAtlas)) as UIAtlas;
 		}
 		ReferenceBG.replacement = myAtlasBG;
 		Reference.replacement = myAtlas;
